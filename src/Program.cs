@@ -55,9 +55,9 @@ namespace TradingPlatform.MessageClient
                 {
                     GoodValue.Assert(args.Length == 5);
                     string client = args[3];
-                    string fileMime = args[4];
-                    GoodValue.Assert(!fileMime.Contains(KeyWords.MessageItemSplitter));
-                    sentMessage = string.Join(KeyWords.MessageItemSplitter, new string[] { KeyWords.ClientToServerCmdSendMessage, client, fileMime });
+                    string message = args[4];
+                    GoodValue.Assert(!message.Contains(KeyWords.MessageItemSplitter));
+                    sentMessage = string.Join(KeyWords.MessageItemSplitter, new string[] { KeyWords.ClientToServerCmdSendMessage, client, message });
                     receivedMessage = _remotingClientDataProvider.Request(sentMessage);
                 }
                 else if (sentCommand == "getmessage")
